@@ -1,0 +1,12 @@
+using System.Runtime.InteropServices;
+
+namespace CodeComposer
+{
+	/// <summary>
+	/// Hidden delegate. Its signature must match ISourceFileDocumentsEvents.OnFileBeforeClose
+	/// exactly.
+	/// </summary>
+	[ComVisible(false)]
+	[TypeLibType(16)]
+	public delegate void ISourceFileDocumentsEvents_OnFileBeforeCloseEventHandler([In][MarshalAs(UnmanagedType.IDispatch)] object fileClosed);
+}

@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+
+namespace CodeComposer
+{
+	/// <summary>
+	/// Hidden delegate. Its signature must match IStatusBarEvents.OnCancelButtonClicked exactly.
+	/// </summary>
+	[ComVisible(false)]
+	[TypeLibType(16)]
+	public delegate void IStatusBarEvents_OnCancelButtonClickedEventHandler();
+}

@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+
+namespace CodeComposer
+{
+	/// <summary>
+	/// Hidden delegate. Its signature must match ISourceFileDocumentsEvents.OnFileOpened exactly.
+	/// </summary>
+	[ComVisible(false)]
+	[TypeLibType(16)]
+	public delegate void ISourceFileDocumentsEvents_OnFileOpenedEventHandler([In][MarshalAs(UnmanagedType.IDispatch)] object fileOpened);
+}

@@ -1,0 +1,11 @@
+using System.Runtime.InteropServices;
+
+namespace CodeComposer
+{
+	/// <summary>
+	/// Hidden delegate. Its signature must match ISourceFileDocumentsEvents.OnFileSaved exactly.
+	/// </summary>
+	[ComVisible(false)]
+	[TypeLibType(16)]
+	public delegate void ISourceFileDocumentsEvents_OnFileSavedEventHandler([In][MarshalAs(UnmanagedType.IDispatch)] object fileSaved);
+}

@@ -7,6 +7,5 @@ namespace CodeComposer
 	/// exactly.
 	/// </summary>
 	[ComVisible(false)]
-	[TypeLibType(16)]
 	public delegate void ISourceFileDocumentsEvents_OnFileBeforeCloseEventHandler([In][MarshalAs(UnmanagedType.IDispatch)] object fileClosed);
 }

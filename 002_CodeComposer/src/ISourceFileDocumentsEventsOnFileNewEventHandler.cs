@@ -5,7 +5,6 @@ namespace CodeComposer
 	/// <summary>
 	/// Hidden delegate. Its signature must match ISourceFileDocumentsEvents.OnFileNew exactly.
 	/// </summary>
-	[TypeLibType(16)]
 	[ComVisible(false)]
 	public delegate void ISourceFileDocumentsEvents_OnFileNewEventHandler([In][MarshalAs(UnmanagedType.IDispatch)] object fileCreated);
 }

@@ -5,7 +5,6 @@ namespace CodeComposer
 	/// <summary>
 	/// Hidden delegate. Its signature must match ISrcLineRefEvents.OnSelected exactly.
 	/// </summary>
-	[TypeLibType(16)]
 	[ComVisible(false)]
 	public delegate void ISrcLineRefEvents_OnSelectedEventHandler();
 }

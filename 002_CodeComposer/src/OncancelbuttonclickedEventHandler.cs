@@ -6,6 +6,5 @@ namespace CodeComposer
 	/// Hidden delegate. Its signature must match IStatusBarEvents.OnCancelButtonClicked exactly.
 	/// </summary>
 	[ComVisible(false)]
-	[TypeLibType(16)]
 	public delegate void IStatusBarEvents_OnCancelButtonClickedEventHandler();
 }

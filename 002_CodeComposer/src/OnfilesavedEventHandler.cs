@@ -6,6 +6,5 @@ namespace CodeComposer
 	/// Hidden delegate. Its signature must match ISourceFileDocumentsEvents.OnFileSaved exactly.
 	/// </summary>
 	[ComVisible(false)]
-	[TypeLibType(16)]
 	public delegate void ISourceFileDocumentsEvents_OnFileSavedEventHandler([In][MarshalAs(UnmanagedType.IDispatch)] object fileSaved);
 }

@@ -243,8 +243,8 @@ namespace BreakpointUserCtrl
 			if (targetTypeStr == "*")
 				return true;
 
-			// The entry is a comma list such as "emu, sim". Each segment before a comma is
-			// lowercased and trimmed, and emu, sim and dsk match target types 0, 1 and 2. For
+			// The entry is a comma list such as "emu, sim". Each segment is lowercased and
+			// trimmed, and emu, sim and dsk match target types 0, 1 and 2. For
 			// "sim,dsk" with type 2, "sim" fails and the remaining "dsk" matches.
 			int ind = targetTypeStr.IndexOf(",");
 			while (ind > 0)
@@ -261,6 +261,7 @@ namespace BreakpointUserCtrl
 				ind = targetTypeStr.IndexOf(",");
 			}
 
+			targetTypeStr = targetTypeStr.ToLower().Trim();
 			if (targetTypeStr == "emu" && targetType == 0)
 				return true;
 			else if (targetTypeStr == "sim" && targetType == 1)
@@ -614,7 +615,7 @@ namespace BreakpointUserCtrl
 
 			m_FlexibleDialog = UIBuilder.UIBuilderLib.CreateDialog();
 			m_FlexibleDialog.RegisterCallbackListener(this);
-			m_FlexibleDialog.DecorateDialog(((System.Xml.XmlDocument) m_DataSrcDoc[nItem]).BaseURI.Replace("file:///", ""));
+			m_FlexibleDialog.DecorateDialog(new Uri(((System.Xml.XmlDocument) m_DataSrcDoc[nItem]).BaseURI).LocalPath);
 			m_FlexibleDialog.DisplayDialog(this, getAutoSubmit(m_SelectedTemplateIndex));
 
 		}

@@ -1,0 +1,15 @@
+namespace UIBuilder
+{
+	public interface IPropertyPair
+	{
+		string Name
+		{
+			get;
+		}
+
+		string Value
+		{
+			get;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace UIBuilder
+{
+	public class UIBuilderLib
+	{
+		public static IFlexibleDialog CreateDialog()
+		{
+			return new FlexibleDialog();
+		}
+	}
+}

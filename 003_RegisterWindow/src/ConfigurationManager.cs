@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using Syncfusion.Windows.Forms.Grid;
 using REGISTERWINDOWLib;
 using SyncfusionEx;
 using CCSAdaptor;
@@ -1098,7 +1097,7 @@ namespace RegisterWindow
         {
             if (BitfieldDataSource != null)
             {
-                GridItem CurBitfield = BitfieldDataSource[Row];
+                SyncfusionEx.GridItem CurBitfield = BitfieldDataSource[Row];
                 if (Col % 2 == 1)   // Name Col
                 {
                     string RegNameAppend = "";

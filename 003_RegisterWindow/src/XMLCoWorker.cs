@@ -278,7 +278,7 @@ namespace RegisterWindow
                 if (bRequired)
                 {
                     RegisterSet theRegisterSet = null;
-                    if(RegisterSets.GetRegisterSet(theName, out theRegisterSet))
+                    if(RegisterSets.GetRegisterSet(theName, ref theRegisterSet))
                     {
                         // Filtering runs first, so the id hash in MergeRegister holds only
                         // registers the set still has.

@@ -1,0 +1,15 @@
+namespace CCSAdaptor
+{
+    public class RegisterWindowEnum
+    {
+        public enum DisplayRadix
+        {
+            HEX,
+            TIHEX,
+            DEC,
+            OCT,
+            BIN,
+            FLOAT
+        }
+    }
+}

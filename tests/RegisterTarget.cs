@@ -30,7 +30,8 @@ namespace Plugins.Tests
             Server.DefineRegister("SP", "SP", "", 32, 0x2000FFF0);
             Server.DefineRegister("A0", "R0", "General register 0", 32, 7);
             Server.DefineRegister("A1", "R1", "General register 1", 32, 0).Readable = false;
-            Server.DefineRegister("CSR", "CSR", "Control status", 16, 0x0053)
+            Server.GetRegisterDefinition("A1").AddField("STATE", "", 0, 1, "OFF", "0", "ON", "1");
+            Server.DefineRegister("CSR", "CSR", "Control status", 16, 0x0013)
                 .AddField("MODE", "Operating mode", 4, 2, "USER", "0", "SUPERVISOR", "1", "KERNEL", "2");
             Server.GetRegisterDefinition("CSR").AddField("PRI", "Priority", 1, 3);
             Server.GetRegisterDefinition("CSR").AddField("EN", "Global enable", 0, 1);

@@ -161,7 +161,7 @@ namespace Plugins.Tests
             Assert.Equal(Int32.MaxValue, manager.GetRegisterLength(3, 1));
 
             manager.DisplayRadix = RegisterWindowEnum.DisplayRadix.BIN;
-            Assert.Equal("0000000001010011", manager.GetRegCellValue(5, 2, false));
+            Assert.Equal("0000000000010011", manager.GetRegCellValue(5, 2, false));
             manager.DisplayRadix = RegisterWindowEnum.DisplayRadix.DEC;
             Assert.Equal("7", manager.GetRegCellValue(3, 2, false));
 

@@ -50,7 +50,7 @@ namespace RegisterExample
             server.DefineRegister("SP", "SP", "Stack pointer", 32, 0x2000FFF0);
             server.DefineRegister("A0", "R0", "General register 0", 32, 7);
             server.DefineRegister("A1", "R1", "General register 1", 32, 0);
-            server.DefineRegister("CSR", "CSR", "Control status", 16, 0x0053)
+            server.DefineRegister("CSR", "CSR", "Control status", 16, 0x0013)
                 .AddField("MODE", "Operating mode", 4, 2, "USER", "0", "SUPERVISOR", "1", "KERNEL", "2");
             server.GetRegisterDefinition("CSR").AddField("PRI", "Priority", 1, 3);
             server.GetRegisterDefinition("CSR").AddField("EN", "Global enable", 0, 1);
@@ -97,6 +97,34 @@ namespace RegisterExample
             Console.WriteLine("  unfrozen: PC shows " + manager.GetRegCellValue(1, 2, false));
             server.ChangeOnTarget("PC", 0x8008);
 
+            Console.WriteLine("bitfield tree, CSR expanded:");
+            int csrRow = 4;
+            manager.SetBitfieldImageIndex(csrRow, SyncfusionEx.GridItem.Expanded);
+            PrintBitfields(manager);
+            Console.WriteLine("set CSR.MODE to KERNEL and read CSR again:");
+            manager.SetBitfieldValue(csrRow + 1, "KERNEL");
+            manager.UpdateBitfieldValue(csrRow + 1);
+            PrintBitfields(manager);
+
+            Console.WriteLine("drag PC (row 1, column 1) onto CSR (row 2, column 3):");
+            manager.OnRegisterOrderChanged(1, 1, 2, 3, false);
+            PrintGrid(manager);
+            PrintBitfields(manager);
+
+            Console.WriteLine("create the user-defined group Watch (PC, CSR), then rename it Watched and add A0:");
+            RegisterCustomizeDialog.RegisterGroup watch = new RegisterCustomizeDialog.RegisterGroup("Watch");
+            watch.RegisterNameAr.AddRange(new string[] {"PC", "CSR"});
+            manager.UpdateUserDefinedRegister(new ArrayList(new object[] {watch}));
+            PrintTree(manager, "", "  ");
+            watch.GroupName = "Watched";
+            watch.RegisterNameAr.Add("A0");
+            manager.UpdateUserDefinedRegister(new ArrayList(new object[] {watch}));
+            PrintTree(manager, "", "  ");
+            manager.OnCfgTreeSelectChanged("Watched");
+            Console.WriteLine("selected Watched, a user-defined group: " + manager.IsUserDefinedRegisterGroup("Watched"));
+            PrintGrid(manager);
+            manager.OnCfgTreeSelectChanged(group);
+
             manager.OnColWidthsChanged(1, 120);
             DateTime before = DateTime.Now.AddSeconds(-1);
             manager.SaveConfiguration();
@@ -125,6 +153,25 @@ namespace RegisterExample
                 Console.WriteLine(indent + child + (manager.GetChildNodes(childPath).Count > 0 ? "" : " (group)"));
                 PrintTree(manager, childPath, indent + "  ");
             }
+        }
+
+        private static void PrintBitfields(ConfigurationManager manager)
+        {
+            for (int row = 0; row < manager.GetBitfieldRowCount(); row++)
+            {
+                string label = "".PadLeft(2 + 2 * manager.GetBitfieldRowIndentLevel(row)) + manager.GetBitfieldLabel(row, true);
+                string choices = (manager.GetBitfieldChioiceList(row) != null) ? " of " + string.Join("/", ToArray(manager.GetBitfieldChioiceList(row))) : "";
+                Console.WriteLine(label.PadRight(14) + manager.GetBitfieldValue(row).PadRight(12) + manager.GetBitfieldCellType(row) + choices
+                    + (manager.IsBitfieldRow(row) ? ", " + manager.GetBitfieldBitLength(row) + " bits of " + manager.GetBitfieldParentLabel(row) : "")
+                    + ", tip: " + manager.GetBitfieldToolTip(row, 1));
+            }
+        }
+
+        private static string[] ToArray(System.Collections.Specialized.StringCollection Strings)
+        {
+            string[] array = new string[Strings.Count];
+            Strings.CopyTo(array, 0);
+            return array;
         }
 
         private static void PrintGrid(ConfigurationManager manager)

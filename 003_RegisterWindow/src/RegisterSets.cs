@@ -141,12 +141,17 @@ namespace RegisterWindow
         }
 
         /// <summary>
-        /// Refused for a blank name or one that a set or group already has.
+        /// A group's name is neither blank nor one that a set or group already has.
         /// </summary>
-        public bool CreateUserDefRegGroup(string GroupName, ref RegisterSet RegSet)
+        private bool IsFreeGroupName(string GroupName)
         {
             RegisterSet existing = null;
-            if (GroupName.Trim().Length == 0 || GetRegisterSet(GroupName, ref existing))
+            return GroupName.Trim().Length > 0 && !GetRegisterSet(GroupName, ref existing);
+        }
+
+        public bool CreateUserDefRegGroup(string GroupName, ref RegisterSet RegSet)
+        {
+            if (!IsFreeGroupName(GroupName))
             {
                 return false;
             }
@@ -196,8 +201,7 @@ namespace RegisterWindow
         public bool RenameUserDefRegGroup(string OldGroupName, string NewGroupName)
         {
             RegisterSet set = FindSet(_UserRegisterSets, OldGroupName);
-            RegisterSet existing = null;
-            if (set == null || NewGroupName.Trim().Length == 0 || GetRegisterSet(NewGroupName, ref existing))
+            if (set == null || !IsFreeGroupName(NewGroupName))
             {
                 return false;
             }

@@ -238,5 +238,27 @@ namespace Plugins.Tests
             reopened.UpdateUserDefinedRegister(new ArrayList());
             Assert.Null(Members(reopened, "Spare"));
         }
+
+        [Fact]
+        public void RenamingAGroupKeepsItsWidthsAndFreesItsOldName()
+        {
+            ConfigurationManager manager = _Target.Select("Core;CPU", 620);
+            manager.UpdateUserDefinedRegister(new ArrayList(new object[] {Group("Watch", "PC", "CSR")}));
+            manager.OnCfgTreeSelectChanged("Watch");
+            manager.OnColWidthsChanged(1, 90);
+            manager.SaveConfiguration();
+
+            ConfigurationManager reopened = _Target.Open();
+            RegisterCustomizeDialog.RegisterGroup watched = Group("Watch", "PC", "CSR");
+            watched.GroupName = "Watched";
+            reopened.UpdateUserDefinedRegister(new ArrayList(new object[] {watched, Group("Watch", "SP")}));
+            reopened.SaveConfiguration();
+
+            ConfigurationManager last = _Target.Open();
+            Assert.Equal("PC CSR", Members(last, "Watched"));
+            Assert.Equal("SP", Members(last, "Watch"));
+            last.OnCfgTreeSelectChanged("Watched");
+            Assert.Equal(90, last.GetRegColWidth(1));
+        }
     }
 }

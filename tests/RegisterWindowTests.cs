@@ -135,6 +135,8 @@ namespace Plugins.Tests
 
             Assert.Equal(90, manager.GetRegColWidth(1));
             Assert.Equal(150, manager.GetRegColWidth(9));
+            manager.OnColWidthsChanged(4, 120);
+            Assert.Equal(120, manager.GetRegColWidth(4));
             manager.SaveConfiguration();
             Assert.Contains("c0=\"90\"", File.ReadAllText(Path.Combine(_Target.Folder, "TMS6600C2101_EMU_Core;CPU.xml")));
         }

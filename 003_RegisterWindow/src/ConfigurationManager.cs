@@ -75,7 +75,8 @@ namespace RegisterWindow
 
         /// <summary>
         /// Any exception during setup is traced and swallowed, so the object can exist with
-        /// xmlCoWorker or myRegisterSets still null; GetChildNodes checks for that.
+        /// xmlCoWorker or myRegisterSets still null; GetChildNodes, SaveConfiguration and the
+        /// layout check for that.
         /// </summary>
         public ConfigurationManager(REGISTERWINDOWLib._DRegisterWindow ActiveXCtrl, object RegisterServer,
             string ConfigurationFolder, IRegisterCellCallback regCallback)
@@ -130,6 +131,11 @@ namespace RegisterWindow
 
         public void SaveConfiguration()
         {
+            if (xmlCoWorker == null)
+            {
+                return;
+            }
+
             xmlCoWorker.WriteXMLFileList();
         }
 
@@ -195,14 +201,14 @@ namespace RegisterWindow
         //      Add Register to Group.
         public void UpdateUserDefinedRegister(System.Collections.ArrayList UserDefinedRegAr)
         {
+            // These steps run in order: apply renames, remove groups missing from the dialog
+            // list, create new ones, then sync their members. Renames come first because every
+            // other step matches groups by their current GroupName.
+            RenameUserDefinedRegisterGroup(UserDefinedRegAr);
             // Sync with XML and Register Set topology
             TrimUserDefinedRegisterGroup(UserDefinedRegAr);
-            // These steps run in order: remove groups missing from the dialog list, create new
-            // ones, sync their members, then apply renames. Every step except the rename matches
-            // groups by their current GroupName.
             AddUserDefinedRegisterGroup(UserDefinedRegAr);
             UpdateUserDefinedRegisterGroup(UserDefinedRegAr);
-            RenameUserDefinedRegisterGroup(UserDefinedRegAr);
         }
 
         private void RenameUserDefinedRegisterGroup(ArrayList UserDefinedRegAr)
@@ -473,9 +479,6 @@ namespace RegisterWindow
                 // Calcuate Col index
                 Index = Row + ((Col / 2) - 1) * RegFullColCount;
 
-                // Get Name
-                string RegisterName = xmlCoWorker.GetRegisterNameByIndex(ConfigurationName, Index-1); 
-
                 // A value column Col maps to pair Col / 2 - 1, so value Col 4 and name Col 3 give
                 // the same Index.
                 if (Index > (RegNumFullCol / 2 * RegFullColCount +
@@ -483,6 +486,9 @@ namespace RegisterWindow
                 {
                     return "";
                 }
+
+                // Get Name
+                string RegisterName = xmlCoWorker.GetRegisterNameByIndex(ConfigurationName, Index-1); 
 
                 RegisterInfo myRegInfo = null;
 
@@ -855,7 +861,7 @@ namespace RegisterWindow
                     StoreAboveILine = false;
                 }
             }
-            else if ((FromColIndex + 1) == ToColIndex)
+            else if ((FromColIndex + 1) == ToColIndex && (FromColIndex % 2) == 1)
             {
                 // A drop from a name column onto its own value column stays in the same pair, so
                 // the rows decide the direction.
@@ -1606,8 +1612,8 @@ namespace RegisterWindow
 
                     // Each field row is visited until the next register row or the end of the
                     // visible rows.
-                    while ((BitfieldDataSource.IsParent(ParentIndex) == false) &&
-                        BitfieldDataSource.VisibleRowCount > ParentIndex)
+                    while (BitfieldDataSource.VisibleRowCount > ParentIndex &&
+                        (BitfieldDataSource.IsParent(ParentIndex) == false))
                     {
                         //From the register info
                         int TheLength = 0;
@@ -1655,6 +1661,10 @@ namespace RegisterWindow
         /// </summary>
         private void ReCalculateRegisterArea()
         {
+            if (xmlCoWorker == null)
+            {
+                return;
+            }
 
             RegCount = xmlCoWorker.GetNumOfRegister(ConfigurationName);
 

@@ -312,9 +312,17 @@ namespace RegisterWindow
                 XmlDocument doc = new XmlDocument();
                 XmlTextReader reader = new XmlTextReader(FilePaths[i]);
                 // With no resolver, DTDs and external entities referenced by the file are not
-                // fetched. A malformed file throws out of doc.Load and out of the constructor.
+                // fetched. A malformed file throws out of doc.Load and out of the constructor, with
+                // the reader closed.
                 reader.XmlResolver = null;
-                doc.Load(reader);
+                try
+                {
+                    doc.Load(reader);
+                }
+                finally
+                {
+                    reader.Close();
+                }
 
                 //search family/sub_family and device
                 string SearchIndex = "/configurations/configuration/device/id[@family = \"" +
@@ -352,7 +360,6 @@ namespace RegisterWindow
                         XMLFileCache.Add(xmlCfgStruct);
                     }
                 }
-                reader.Close();
             }
         }
 
@@ -638,11 +645,6 @@ namespace RegisterWindow
                         return theWidth;
                     }
 
-                    if (Index > theRegWidthNode.Attributes.Count)
-                    {
-                        return theWidth;
-                    }
-
                     try
                     {
                         string columnName = "c" + Index.ToString("d");
@@ -901,8 +903,16 @@ namespace RegisterWindow
                         // cfgName while the user-defined queries read id.
                         try
                         {
+                            XMLCfgStruct RenamedCfg = (XMLCfgStruct)XMLFileCache[i];
                             ((XmlNode)((XMLCfgStruct)XMLFileCache[i]).xmlNode.Attributes["id"]).Value = NewGroupName;
                             ((XMLCfgStruct)XMLFileCache[i]).cfgName = NewGroupName;
+                            // The group moves to the file CreateGroup names after the new name, so a
+                            // new group may take the old name and file; the entry has no snapshot, so
+                            // WriteXMLFileList saves it.
+                            string fileName = "TMS" + TargetFamilyId + "C" + TargetSubFamilyId + TargetRev + "_" + TargetType + "_" + NewGroupName + ".xml";
+                            XMLFileCache[i] = new XMLCfgStruct(RenamedCfg.xmlDoc, RenamedCfg.xmlNode, NewGroupName,
+                                ConfigurationFolder + "\\" + fileName.Replace("\\", "_").Replace("/", "_"));
+                            File.Delete(RenamedCfg.filename);
                         }
                         catch{}
                         return true;
@@ -933,7 +943,10 @@ namespace RegisterWindow
                             File.Delete(((XMLCfgStruct)XMLFileCache[i]).filename);
                             XMLFileCache.RemoveAt(i);
                         }
-                        catch{}
+                        catch
+                        {
+                            return false;
+                        }
                         return true;
                     }
                 }

@@ -89,16 +89,21 @@ namespace RegisterExample
             Console.WriteLine("after reading it again:");
             PrintGrid(manager);
 
-            Console.WriteLine("frozen, the target changes PC to 0x8004");
+            string first = manager.getRegCellId(1, 2);
+            Console.WriteLine("frozen, the target changes " + first + " to 0x8004");
             manager.FreezeUpdate(true, false);
-            server.ChangeOnTarget("PC", 0x8004);
-            Console.WriteLine("  PC shows " + manager.GetRegCellValue(1, 2, false));
+            server.ChangeOnTarget(first, 0x8004);
+            Console.WriteLine("  " + first + " shows " + manager.GetRegCellValue(1, 2, false));
             manager.FreezeUpdate(false, true);
-            Console.WriteLine("  unfrozen: PC shows " + manager.GetRegCellValue(1, 2, false));
-            server.ChangeOnTarget("PC", 0x8008);
+            Console.WriteLine("  unfrozen: " + first + " shows " + manager.GetRegCellValue(1, 2, false));
+            server.ChangeOnTarget(first, 0x8008);
 
             Console.WriteLine("bitfield tree, CSR expanded:");
-            int csrRow = 4;
+            int csrRow = 0;
+            while (manager.GetBitfieldLabel(csrRow, false) != "CSR")
+            {
+                csrRow++;
+            }
             manager.SetBitfieldImageIndex(csrRow, SyncfusionEx.GridItem.Expanded);
             PrintBitfields(manager);
             Console.WriteLine("set CSR.MODE to KERNEL and read CSR again:");
@@ -106,7 +111,7 @@ namespace RegisterExample
             manager.UpdateBitfieldValue(csrRow + 1);
             PrintBitfields(manager);
 
-            Console.WriteLine("drag PC (row 1, column 1) onto CSR (row 2, column 3):");
+            Console.WriteLine("drag " + manager.getRegCellId(1, 1) + " (row 1, column 1) onto " + manager.getRegCellId(2, 3) + " (row 2, column 3):");
             manager.OnRegisterOrderChanged(1, 1, 2, 3, false);
             PrintGrid(manager);
             PrintBitfields(manager);
@@ -142,7 +147,8 @@ namespace RegisterExample
 
         private static void OnRegisterUpdate(object sender, EventArgs e)
         {
-            Console.WriteLine("  update event: PC shows " + ((ConfigurationManager)sender).GetRegCellValue(1, 2, false));
+            ConfigurationManager manager = (ConfigurationManager)sender;
+            Console.WriteLine("  update event: " + manager.getRegCellId(1, 2) + " shows " + manager.GetRegCellValue(1, 2, false));
         }
 
         private static void PrintTree(ConfigurationManager manager, string path, string indent)
